@@ -86,6 +86,19 @@ public class OutlookUtilTests
         Assert.Empty(Directory.GetDirectories(Out));
     }
 
+    [Fact]
+    public void PropertiesRewritesParamsFromTheSavedItems()
+    {
+        SelectMailAndContact();
+        OutlookUtil(Out);
+        string contactFolder = Directory.GetDirectories(Out).Single(f => File.Exists(Path.Combine(f, "Anna Muster.msg")));
+        File.Delete(Path.Combine(contactFolder, "___params.json"));
+        File.Delete(Path.Combine(Store, "selection", "2.msg"));
+
+        Assert.Equal(1, OutlookUtil(Out, "properties"));
+        Assert.Equal("Anna Muster", (string)Params(contactFolder)["OTL_CONTACT_FULLNAME"]);
+    }
+
     [Theory]
     [InlineData("displaymail", "displayed")]
     [InlineData("sendmail", "outbox")]

@@ -207,9 +207,9 @@ namespace OutlookUtil
         }
 
         /// <summary>
-        /// Reads back a folder laid out as SaveItem leaves it: one subfolder per item. Every file
-        /// in each subfolder is opened as a shared item and its ___params.json is rewritten in
-        /// place. An exception on any file ends the whole run with 0; files at the top level of
+        /// Reads back a folder laid out as SaveItem leaves it: one subfolder per item. The item
+        /// file (*.msg) in each subfolder is opened as a shared item and its ___params.json is
+        /// rewritten in place. An exception on any file ends the whole run with 0; files at the top level of
         /// path are not visited.
         /// </summary>
         private static int GetProperties(String path)
@@ -222,7 +222,7 @@ namespace OutlookUtil
                 oApp = new Microsoft.Office.Interop.Outlook.Application();
                 foreach(String subdir in System.IO.Directory.GetDirectories(path))
                 {
-                    foreach(String file in System.IO.Directory.GetFiles(subdir))
+                    foreach(String file in System.IO.Directory.GetFiles(subdir, "*.msg"))
                     {
                         object oItem = oApp.Session.OpenSharedItem(file);
                         Console.Write("getting properties: " + file);
