@@ -52,15 +52,17 @@ public class OutlookUtilTests
     public void SaveWritesEachItemIntoItsOwnFolder()
     {
         SelectMailAndContact();
+        Put("selection", "3.msg", "{'Kind':'DistListItem','Subject':'Team','MessageClass':'IPM.DistList'}");
+        Put("selection", "4.msg", "{'Kind':'TaskRequestAcceptItem','Subject':'Done','MessageClass':'IPM.TaskRequest.Accept'}");
 
         Assert.Equal(1, OutlookUtil(Out));
         string[] folders = Directory.GetDirectories(Out);
-        Assert.Equal(2, folders.Length);
+        Assert.Equal(4, folders.Length);
         JObject mail = folders.Select(Params).Single(p => p["OTL_MSG_SUBJECT"] != null);
         Assert.Equal("olImportanceHigh", (string)mail["OTL_MSG_IMPORTANCE"]);
         JObject contact = folders.Select(Params).Single(p => p["OTL_CONTACT_FULLNAME"] != null);
         Assert.Equal("olFemale", (string)contact["OTL_CONTACT_GENDER"]);
-        Assert.Equal(new[] { "Anna Muster.msg", "Budget.msg" },
+        Assert.Equal(new[] { "Anna Muster.msg", "Budget.msg", "Done.msg", "Team.msg" },
             folders.SelectMany(f => Directory.GetFiles(f, "*.msg")).Select(Path.GetFileName).OrderBy(n => n));
     }
 

@@ -171,11 +171,15 @@ namespace OutlookUtil
                 Console.Write("Itemtype: Mail");
                 saveMail((MailItem)oItem, itemPath, saveItem);
             }
-            else if (oItem is ContactItem || oItem is DistListItem)
+            else if (oItem is ContactItem)
             {
-                // DistListItem shares this branch and is cast to ContactItem.
                 Console.Write("Itemtype: Contact");
                 saveContact((ContactItem)oItem, itemPath, saveItem);
+            }
+            else if (oItem is DistListItem)
+            {
+                Console.Write("Itemtype: DistList");
+                saveDistList((DistListItem)oItem, itemPath, saveItem);
             }
             else if (oItem is NoteItem)
             {
@@ -200,8 +204,9 @@ namespace OutlookUtil
             else if (oItem is TaskRequestItem || oItem is TaskRequestAcceptItem || oItem is TaskRequestDeclineItem || oItem is TaskRequestUpdateItem)
             {
                 Console.Write("Itemtype: TaskRequest");
-                // All four task request kinds share this branch and are cast to TaskRequestItem.
-                saveTaskRequest((TaskRequestItem)oItem, itemPath, saveItem);
+                // All four task request kinds share this branch; they are unrelated types with the
+                // same members, so saveTaskRequest binds to them late.
+                saveTaskRequest(oItem, itemPath, saveItem);
             }
             else Console.Write("Itemtype: Unbekannt");
         }
@@ -542,6 +547,22 @@ namespace OutlookUtil
             }
         }
 
+        private static void saveDistList(DistListItem oDistList, String path, bool saveItem)
+        {
+            // For distribution lists only the message class is recorded.
+            saveParams(new Dictionary<string, string>()
+                {
+                    { "OTL_MSG_CLASS", oDistList.MessageClass }
+                }, path);
+            if (saveItem)
+            {
+                Console.Write("DistList: " + oDistList.Subject);
+                String filename = getFileName(oDistList.Subject != null ? oDistList.Subject : "DistList", path, ".msg");
+                Console.Write("saving to: " + filename);
+                oDistList.SaveAs(filename, System.Type.Missing);
+            }
+        }
+
         private static void saveNote(NoteItem oNote, String path, bool saveItem)
         {
             saveParams(new Dictionary<string, string>()
@@ -654,7 +675,7 @@ namespace OutlookUtil
             }
         }
 
-        private static void saveTaskRequest(TaskRequestItem oTaskRequest, String path, bool saveItem)
+        private static void saveTaskRequest(dynamic oTaskRequest, String path, bool saveItem)
         {
             // For task requests only the message class is recorded.
             saveParams(new Dictionary<string, string>()

@@ -197,7 +197,11 @@ namespace Microsoft.Office.Interop.Outlook
         public void SaveAs(string Path, object Type) { Application.Write(this, Path); }
     }
 
-    public class TaskRequestItem
+    /// <summary>
+    /// The members that task requests, their responses and distribution lists share. In Outlook
+    /// each of these is a type of its own, so none casts to another.
+    /// </summary>
+    public abstract class MessageClassItem
     {
         public string MessageClass { get; set; }
         public string Subject { get; set; }
@@ -205,9 +209,9 @@ namespace Microsoft.Office.Interop.Outlook
         public void SaveAs(string Path, object Type) { Application.Write(this, Path); }
     }
 
-    // Kinds that OutlookUtil only tests for.
-    public class DistListItem { }
-    public class TaskRequestAcceptItem { }
-    public class TaskRequestDeclineItem { }
-    public class TaskRequestUpdateItem { }
+    public class TaskRequestItem : MessageClassItem { }
+    public class TaskRequestAcceptItem : MessageClassItem { }
+    public class TaskRequestDeclineItem : MessageClassItem { }
+    public class TaskRequestUpdateItem : MessageClassItem { }
+    public class DistListItem : MessageClassItem { }
 }
