@@ -43,6 +43,9 @@ namespace  Clip
 					// files directly inside it, so subfolders and their files are never included.
 					continue;
 				}
+				// a path that is neither a folder nor an existing file is skipped
+				if(!File.Exists(s))
+					continue;
 				// check if full path is present
 				string destfile = Path.IsPathRooted (s) ?  s : Directory.GetCurrentDirectory() + @"\" + s;
 				// add file path to 'files' collection
