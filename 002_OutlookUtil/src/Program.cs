@@ -65,9 +65,9 @@ namespace OutlookUtil
                 oApp = new Microsoft.Office.Interop.Outlook.Application();
                 MailItem oItem = oApp.CreateItem(OlItemType.olMailItem);
                 Console.Write("Outlook Mail created");
-                using (System.IO.StreamReader file1 = System.IO.File.OpenText(file))
+                using (System.IO.StreamReader jsonFile = System.IO.File.OpenText(file))
                 {
-                    using (JsonTextReader reader = new JsonTextReader(file1))
+                    using (JsonTextReader reader = new JsonTextReader(jsonFile))
                     {
                         JObject o = (JObject)JToken.ReadFrom(reader);
                         Console.Write("Parameters read");
@@ -100,12 +100,12 @@ namespace OutlookUtil
                         JArray userProperties = ((JArray)o["params"]["userProperties"]);
                         foreach (JToken userproperty in userProperties)
                         {
-                            JObject o1 = (JObject)userproperty;
+                            JObject jsonProperty = (JObject)userproperty;
                             // Each user property is added as text, not added to the folder's
                             // fields, with display format 1; the value is set afterwards through
                             // the returned property.
-                            Microsoft.Office.Interop.Outlook.UserProperty op = oItem.UserProperties.Add(((String)o1["name"]), OlUserPropertyType.olText, false, 1);
-                            op.Value = ((String)o1["value"]);
+                            Microsoft.Office.Interop.Outlook.UserProperty op = oItem.UserProperties.Add(((String)jsonProperty["name"]), OlUserPropertyType.olText, false, 1);
+                            op.Value = ((String)jsonProperty["value"]);
                         }
                         Console.Write(userProperties.Count + " UserProperties was added to Mail Item");
                         // Any other mode leaves the item built but unsent and undisplayed, and the
@@ -348,15 +348,13 @@ namespace OutlookUtil
                     // Outlook collections are 1-based, so the loop runs from 1 to Count inclusive.
                     for (int i = 1; i <= oAttachmentSelection.Count; i++)
                     {
-                        Attachment oTemp = oAttachmentSelection[i];
-                         Microsoft.Office.Interop.Outlook.Attachment oAttachment 
-                            = (Microsoft.Office.Interop.Outlook.Attachment) oTemp;
+                        Attachment oAttachment = oAttachmentSelection[i];
                         Console.Write("Attachment Name: " + oAttachment.FileName);
                         // A null extension keeps the attachment's own file name and extension.
                         String filename = getFileName(oAttachment.FileName, path, null);
                         Console.Write("saving to: " + filename);
                         oAttachment.SaveAsFile(filename);
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oTemp);
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oAttachment);
                     }
                     result = 1;
                 }
