@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Linq;
@@ -17,24 +16,16 @@ namespace  Clip
 			int result = 0;
 			Console.Write("running Clip");
 
-			// get the arguments (files, path, ect.) from user
-			List<String> selection = new List<string>();
-			foreach (var item in args)
-			{
-				selection.Add(item);
-			}
-
 			// files to place in clipboard
 			var files = new System.Collections.Specialized.StringCollection();
 			// files
-			foreach (string s in selection)
+			foreach (string s in args)
 			{
 				// if selected item is an existing folder
 				if(Directory.Exists(s))
 				{
 					// check the folder for any files and get their paths
-					var tmp = Directory.GetFiles(s);
-					foreach (var item in tmp)
+					foreach (var item in Directory.GetFiles(s))
 					{
 						// add file path to 'files' collection
 						files.Add(item);
